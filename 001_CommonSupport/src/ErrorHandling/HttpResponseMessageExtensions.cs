@@ -1,0 +1,140 @@
+namespace Common.Support.ErrorHandling
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Net.Http;
+    using System.Threading.Tasks;
+    using Newtonsoft.Json;
+    using Exceptions;
+
+    public static class HttpResponseMessageExtensions
+    {
+        /// <summary>
+        /// Does nothing for success codes; otherwise it always throws, trying each known error
+        /// shape in turn and falling back to a generic error.
+        /// </summary>
+        public static async Task EnsureSuccessStatusCodeOrThrowServiceException(this HttpResponseMessage response)
+        {
+            if (!response.IsSuccessStatusCode)
+            {
+                // A 404 is reported before the body is read, so its content is never inspected.
+                if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
+                {
+                    throw new NotFoundServiceException(response.RequestMessage?.RequestUri?.AbsoluteUri);
+                }
+
+                var content = await response.Content.ReadAsStringAsync();
+
+                // The order matters: each Try method throws on the first shape that deserializes,
+                // and any JSON object that deserializes into ServiceErrorResponse stops the chain
+                // here, so the later shapes are only reached for bodies that are not such an
+                // object.
+                TryGeneralServiceException(content);
+                TryHttpRequestException(content);
+                TryHttpError(content);
+
+                // can't figure out what the error is so we'll return the generic error
+                throw new GeneralServiceException(new ServiceErrorResponse
+                {
+                    FriendlyMessage = response.ReasonPhrase,
+                    DebugMessage = content
+                });
+            }
+        }
+
+        internal static void TryHttpError(string rawContent)
+        {
+            ServiceErrorResponse extractedErrorResponse = null;
+
+            try
+            {
+                // Any value that cannot be read as a string, or a body that is not a JSON object,
+                // ends in the catch and falls through.
+                var errorStore = JsonConvert.DeserializeObject<Dictionary<string, string>>(rawContent);
+
+                // All four keys must be present, so the fallbacks to "Message" below are never
+                // reached.
+                if (!errorStore.ContainsKey("Message") || !errorStore.ContainsKey("ExceptionMessage") 
+                    || !errorStore.ContainsKey("ExceptionType") || !errorStore.ContainsKey("StackTrace"))
+                {
+                    return;
+                }
+
+                extractedErrorResponse = new ServiceErrorResponse();
+
+                extractedErrorResponse.DebugMessage = rawContent;
+                // The timestamp is local time taken when the error is parsed, not the time the
+                // server reported.
+                extractedErrorResponse.Timestamp = DateTime.Now;
+
+                if (errorStore.ContainsKey("ExceptionMessage"))
+                {
+                    extractedErrorResponse.FriendlyMessage = errorStore["ExceptionMessage"];
+                }
+                else if (errorStore.ContainsKey("Message"))
+                {
+                    extractedErrorResponse.FriendlyMessage = errorStore["Message"];
+                }
+
+                if (errorStore.ContainsKey("StackTrace"))
+                {
+                    extractedErrorResponse.Trace = errorStore["StackTrace"];
+                }
+            }
+            catch
+            {
+                // discard any serialization exception; not a JSON error
+            }
+
+            if (extractedErrorResponse != null)
+            {
+                throw new GeneralServiceException(extractedErrorResponse);
+            }
+        }
+
+        private static void TryHttpRequestException(string rawContent)
+        {
+            HttpRequestException extractedErrorResponse = null;
+
+            try
+            {
+                extractedErrorResponse = JsonConvert.DeserializeObject<HttpRequestException>(rawContent);
+            }
+            catch
+            {
+                // discard any serialization exception; not a JSON error
+            }
+
+            if (extractedErrorResponse != null)
+            {
+                throw new GeneralServiceException(new ServiceErrorResponse
+                {
+                    DebugMessage = extractedErrorResponse.GetBaseException().Message,
+                    FriendlyMessage = extractedErrorResponse.Message,
+                    Trace = extractedErrorResponse.StackTrace,
+                    Source = extractedErrorResponse.Source,
+                    Timestamp = DateTime.Now
+                });
+            }
+        }
+
+        private static void TryGeneralServiceException(string rawContent)
+        {
+            ServiceErrorResponse extractedErrorResponse = null;
+
+            try
+            {
+                extractedErrorResponse = JsonConvert.DeserializeObject<ServiceErrorResponse>(rawContent);
+            }
+            catch
+            {
+                // discard any serialization exception; not a JSON error
+            }
+
+            if (extractedErrorResponse != null)
+            {
+                throw new GeneralServiceException(extractedErrorResponse);
+            }
+        }
+    }
+}

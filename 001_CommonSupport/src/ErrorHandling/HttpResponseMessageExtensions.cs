@@ -26,12 +26,11 @@ namespace Common.Support.ErrorHandling
                 var content = await response.Content.ReadAsStringAsync();
 
                 // The order matters: each Try method throws on the first shape that deserializes,
-                // and any JSON object that deserializes into ServiceErrorResponse stops the chain
-                // here, so the later shapes are only reached for bodies that are not such an
-                // object.
+                // and any JSON object deserializes into ServiceErrorResponse, so the Web API error
+                // shape, known by its keys, is tried first.
+                TryHttpError(content);
                 TryGeneralServiceException(content);
                 TryHttpRequestException(content);
-                TryHttpError(content);
 
                 // can't figure out what the error is so we'll return the generic error
                 throw new GeneralServiceException(new ServiceErrorResponse
@@ -52,10 +51,8 @@ namespace Common.Support.ErrorHandling
                 // ends in the catch and falls through.
                 var errorStore = JsonConvert.DeserializeObject<Dictionary<string, string>>(rawContent);
 
-                // All four keys must be present, so the fallbacks to "Message" below are never
-                // reached.
-                if (!errorStore.ContainsKey("Message") || !errorStore.ContainsKey("ExceptionMessage") 
-                    || !errorStore.ContainsKey("ExceptionType") || !errorStore.ContainsKey("StackTrace"))
+                // A Web API error carries "Message", and "ExceptionMessage" with the error detail.
+                if (!errorStore.ContainsKey("Message") && !errorStore.ContainsKey("ExceptionMessage"))
                 {
                     return;
                 }

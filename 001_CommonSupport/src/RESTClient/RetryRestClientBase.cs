@@ -12,7 +12,7 @@ namespace Common.Support.RESTClient
 
         protected override Task ProcessCommand(HttpClient client, Uri uri, string jsonBody)
         {
-            return DoWithRetry(() => base.ProcessCommand(client, uri, jsonBody));
+            return DoWithRetry(async () => { await base.ProcessCommand(client, uri, jsonBody); return true; });
         }
 
         protected override Task<TReturn> ProcessQuery<TReturn>(HttpClient client, Uri uri)
@@ -25,21 +25,27 @@ namespace Common.Support.RESTClient
             return DoWithRetry(() => base.ProcessQuery<TReturn>(client, uri, jsonBody));
         }
 
-        TReturn DoWithRetry<TReturn>(Func<TReturn> toDo)
+        async Task<TReturn> DoWithRetry<TReturn>(Func<Task<TReturn>> toDo)
         {
             var retryCount = 0;
             var exceptions = new List<Exception>();
 
-            try
+            while (true)
             {
-                return toDo();
-            }
-            catch (Exception ex)
-            {
-                exceptions.Add(ex);
-                retryCount++;
-                
-                throw new AggregateException(exceptions);
+                try
+                {
+                    return await toDo();
+                }
+                catch (Exception ex)
+                {
+                    exceptions.Add(ex);
+                    retryCount++;
+
+                    if (!IsTransient(ex) || retryCount >= AUTOMATIC_RETRY_COUNT)
+                    {
+                        throw new AggregateException(exceptions);
+                    }
+                }
             }
         }
 

@@ -29,7 +29,9 @@ namespace Common.Support.RESTProxy
                 newRequestMsg.Properties.Add(prop);
             }
 
-            foreach (var header in incomingRequestMessage.Headers)
+            foreach (var header in incomingRequestMessage.Content == null
+                ? incomingRequestMessage.Headers
+                : incomingRequestMessage.Headers.Concat(incomingRequestMessage.Content.Headers))
             {
                 // Content headers such as Content-Type cannot be added to request headers; when
                 // that add fails and a body exists, the header is retried on the content instead.

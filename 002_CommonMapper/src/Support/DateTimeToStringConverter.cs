@@ -6,14 +6,14 @@ namespace Common.Mapper.Support
 {
     public class DateTimeToStringConverter : ITypeConverter<DateTime, string>, ITypeConverter<DateTime?, string>
     {
-        string ITypeConverter<DateTime, string>.Convert(ResolutionContext context)
+        string ITypeConverter<DateTime, string>.Convert(DateTime source, string destination, ResolutionContext context)
         {
-            return ((DateTime)context.SourceValue).ToStandardizedString();
+            return source.ToStandardizedString();
         }
 
-        string ITypeConverter<DateTime?, string>.Convert(ResolutionContext context)
+        string ITypeConverter<DateTime?, string>.Convert(DateTime? source, string destination, ResolutionContext context)
         {
-            var value = (DateTime?)context.SourceValue;
+            var value = source;
             // A null source date maps to a null string, not to the text of DateTime.MinValue.
             if (value == null) return null;
 

@@ -6,7 +6,7 @@ namespace Common.Mapper.Support
 {
     public static class GuidMapping
     {
-        public static void Configure(IMapperConfiguration cfg)
+        public static void Configure(IMapperConfigurationExpression cfg)
         {
             // A null or empty string yields a fresh random Guid, so the same input maps to a
             // different identifier on every call.
@@ -14,7 +14,7 @@ namespace Common.Mapper.Support
             // Unlike the non-nullable map, only null gives null; an empty string goes to ToGuid
             // with allowEmpty false.
             cfg.CreateMap<string, Guid?>().ConvertUsing(
-                src => src == null ? (Guid?)null : src.ToGuid(allowEmpty: false)
+                src => src == null ? (Guid?)null : src.ToGuid(false)
                 );
 
             cfg.CreateMap<Guid, string>().ConvertUsing(src => src.ToString());

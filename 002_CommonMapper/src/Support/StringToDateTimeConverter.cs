@@ -21,13 +21,9 @@ namespace Common.Mapper.Support
         {
             string value = source;
 
-            if (string.IsNullOrEmpty(value))
-            {
-                // A null or empty value maps through the MinValue default.
-                return value.ToStandardizedDateTimeDefaultMinValue();
-            }
-
-            return value.ToStandardizedDateTime();
+            // A null or empty value maps through the MinValue default; other text is read
+            // strictly.
+            return value.ToStandardizedDateTimeDefaultMinValue();
         }
     }
 }

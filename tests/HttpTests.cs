@@ -158,6 +158,9 @@ namespace Common.Tests
             Assert.Equal("at X", error.ServiceErrorReponse.Trace);
             Assert.Equal(webApiError, error.ServiceErrorReponse.DebugMessage);
 
+            error = Assert.IsType<GeneralServiceException>(await Fail(HttpStatusCode.InternalServerError, "{\"Message\":\"An error has occurred.\",\"ExceptionMessage\":\"Outer\",\"StackTrace\":null,\"InnerException\":{\"Message\":\"Inner\"}}"));
+            Assert.Equal("Outer", error.Message);
+
             error = Assert.IsType<GeneralServiceException>(await Fail(HttpStatusCode.InternalServerError, "{\"Message\":\"An error has occurred.\"}"));
             Assert.Equal("An error has occurred.", error.Message);
 
@@ -184,6 +187,7 @@ namespace Common.Tests
                 Version = HttpVersion.Version10
             };
             incoming.Headers.Add("X-Trace", "7");
+            incoming.Headers.Host = "proxy.local";
             incoming.Options.Set(new HttpRequestOptionsKey<string>("trace"), "seven");
             var creator = new ProxyRequestCreator();
 
@@ -194,6 +198,7 @@ namespace Common.Tests
             Assert.Equal("{\"x\":1}", await request.Content.ReadAsStringAsync());
             Assert.Equal("application/json", request.Content.Headers.ContentType.MediaType);
             Assert.Equal("7", request.Headers.GetValues("X-Trace").Single());
+            Assert.Null(request.Headers.Host);
             Assert.True(request.Options.TryGetValue(new HttpRequestOptionsKey<string>("trace"), out var trace) && trace == "seven");
             Assert.Equal(HttpVersion.Version10, request.Version);
 

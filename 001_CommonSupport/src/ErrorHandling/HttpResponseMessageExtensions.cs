@@ -47,9 +47,9 @@ namespace Common.Support.ErrorHandling
 
             try
             {
-                // Any value that cannot be read as a string, or a body that is not a JSON object,
-                // ends in the catch and falls through.
-                var errorStore = JsonConvert.DeserializeObject<Dictionary<string, string>>(rawContent);
+                // A body that is not a JSON object ends in the catch and falls through; nested
+                // values, such as an InnerException object, are read as JSON text.
+                var errorStore = JsonConvert.DeserializeObject<Dictionary<string, object>>(rawContent);
 
                 // A Web API error carries "Message", and "ExceptionMessage" with the error detail.
                 if (!errorStore.ContainsKey("Message") && !errorStore.ContainsKey("ExceptionMessage"))
@@ -66,16 +66,16 @@ namespace Common.Support.ErrorHandling
 
                 if (errorStore.ContainsKey("ExceptionMessage"))
                 {
-                    extractedErrorResponse.FriendlyMessage = errorStore["ExceptionMessage"];
+                    extractedErrorResponse.FriendlyMessage = errorStore["ExceptionMessage"]?.ToString();
                 }
                 else if (errorStore.ContainsKey("Message"))
                 {
-                    extractedErrorResponse.FriendlyMessage = errorStore["Message"];
+                    extractedErrorResponse.FriendlyMessage = errorStore["Message"]?.ToString();
                 }
 
                 if (errorStore.ContainsKey("StackTrace"))
                 {
-                    extractedErrorResponse.Trace = errorStore["StackTrace"];
+                    extractedErrorResponse.Trace = errorStore["StackTrace"]?.ToString();
                 }
             }
             catch

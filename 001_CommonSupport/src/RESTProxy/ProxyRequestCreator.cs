@@ -43,6 +43,9 @@ namespace Common.Support.RESTProxy
                 }
             }
 
+            // The new address names its own host, so the proxy's Host header is not forwarded.
+            newRequestMsg.Headers.Host = null;
+
             //
             // Select the HTTP protocol specified on the incoming request.
             //

@@ -13,11 +13,10 @@ namespace Common.Mapper.Support
 
         string ITypeConverter<DateTime?, string>.Convert(DateTime? source, string destination, ResolutionContext context)
         {
-            var value = source;
             // A null source date maps to a null string, not to the text of DateTime.MinValue.
-            if (value == null) return null;
+            if (source == null) return null;
 
-            return value.Value.ToStandardizedString();
+            return source.Value.ToStandardizedString();
         }
     }
 }

@@ -8,10 +8,9 @@ namespace Common.Mapper.Support
     {
         DateTime? ITypeConverter<string, DateTime?>.Convert(string source, DateTime? destination, ResolutionContext context)
         {
-            string value = source;
-            if (!string.IsNullOrEmpty(value))
+            if (!string.IsNullOrEmpty(source))
             {
-                return value.ToStandardizedDateTime();
+                return source.ToStandardizedDateTime();
             }
 
             return null;
@@ -19,11 +18,9 @@ namespace Common.Mapper.Support
 
         DateTime ITypeConverter<string, DateTime>.Convert(string source, DateTime destination, ResolutionContext context)
         {
-            string value = source;
-
             // A null or empty value maps through the MinValue default; other text is read
             // strictly.
-            return value.ToStandardizedDateTimeDefaultMinValue();
+            return source.ToStandardizedDateTimeDefaultMinValue();
         }
     }
 }

@@ -132,7 +132,7 @@ namespace Common.Mapper
                 var guid = (System.Guid?)sp.GetValue(source);
                 // Boxing a Guid? drops the nullable wrapper, so a property of either type reads
                 // back through this cast.
-                tp.SetValue(target, guid == null ? (string)null : guid.ToString());
+                tp.SetValue(target, guid == null ? null : guid.ToString());
             }
         }
     }

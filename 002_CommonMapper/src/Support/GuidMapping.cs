@@ -19,7 +19,7 @@ namespace Common.Mapper.Support
 
             cfg.CreateMap<Guid, string>().ConvertUsing(src => src.ToString());
             cfg.CreateMap<Guid?, string>().ConvertUsing(
-                src => src == null ? (string)null : src.ToString()
+                src => src == null ? null : src.ToString()
                 );
         }
     }

@@ -65,14 +65,14 @@ namespace Common.Support.Extensions.Builders
 
         internal static StringBuilder AppendContentAreaIDProperties(this StringBuilder htmlBuilder, JObject jsonObject, IDictionary<string, PropertyTagAttribute> propertyTagAttributes)
         {
-            var headerProperties = propertyTagAttributes.Join(jsonObject.Properties(),
+            var idProperties = propertyTagAttributes.Join(jsonObject.Properties(),
                 taggedProperty => taggedProperty.Key,
                 dataObject => dataObject.Name,
                 (taggedProperty, dataObject) => new { taggedProperty, dataObject })
                 .Where(p => !string.IsNullOrEmpty(p.taggedProperty.Value?.Tag) && p.taggedProperty.Value.Tag.ToLower() == "id")
                 .Select(p => new { p.taggedProperty, p.dataObject });
 
-            foreach (var property in headerProperties)
+            foreach (var property in idProperties)
             {
                 var value = property.dataObject.Value?.ToString();
 
